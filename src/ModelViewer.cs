@@ -1,0 +1,9 @@
+using OpenTK;
+using System.Windows.Forms;
+
+namespace Smithy
+{
+    class ModelViewer
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Smithy {
+    class Null : Geometry {
+        public override Geometry findIntersectionWith(Geometry other) {
+            return new Null();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Smithy
+{
+    struct OBJFile
+    {
+        public int Id;
+        public int Vertices;
+    }
+}

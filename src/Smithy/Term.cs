@@ -1,0 +1,9 @@
+namespace Smithy
+{
+    public class Term
+    {
+        public Term()
+        {
+        }
+    }
+}
