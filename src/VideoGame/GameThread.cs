@@ -27,7 +27,7 @@ namespace Smithy
         private Stopwatch stopwatch = new Stopwatch();
 
         private Camera player1Camera = new Camera(
-            new Point(0, 0, 1),
+            new Point(1, 0, 1),
             new Point(0, 0, 1),
             new Vector(0, 0, 1)
         );
@@ -108,7 +108,7 @@ namespace Smithy
 
             this.currentCamera = player1Camera;
 
-            string snowFlakeFilePath = "..\\..\\Snowflake.bmp";
+            string snowFlakeFilePath = Path.Combine(Path.GetDirectoryName(typeof(GameThread).Assembly.Location), "Snowflake.bmp");
 
             try
             {
