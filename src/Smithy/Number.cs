@@ -46,8 +46,7 @@ namespace Smithy
         }
         public static Number operator -(Number value)
         {
-            value.number = value.number * (-1);
-            return value;
+            return new Number(value.number * (-1));
         }
         public static Number operator ++(Number value)
         {
