@@ -522,8 +522,13 @@ namespace Smithy
         }
 
         [STAThread]
-        public static void Main()
+        public static void Main(string[] args)
         {
+            if (args.Length > 0)
+            {
+                Application.Run(new ModelViewer(args[0]));
+                return;
+            }
             using (GameWindow game = new GameThread())
             {
                 game.Title = "Winter Wonderland";

@@ -322,7 +322,12 @@ namespace Smithy
 
         public void loadSceneFromFile(string filename)
         {
-
+            World scene = new SceneParser().parse(filename, new TextBox());
+            this.camera = scene.camera;
+            this.light = scene.light;
+            this.ambientColor = scene.ambientColor;
+            this.backgroundColor = scene.backgroundColor;
+            this.matter = scene.matter;
         }
     }
 }
