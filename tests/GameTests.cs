@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Reflection;
 using OpenTK;
@@ -7,7 +6,7 @@ using Xunit;
 
 public class GameTests
 {
-    // The real game loop for about two seconds of updates, with W held from the start.
+    // The real game loop for two seconds of updates; W is held for the first one and a half.
     class Game : GameThread
     {
         public int frames;
