@@ -35,6 +35,21 @@ public class RayTracerTests
     }
 
     [Fact]
+    public void SphereSeenFromFurtherAwayStaysRound()
+    {
+        Bitmap picture = new SceneParser().parse(SceneFile(Camera.Replace("From 0 0 1", "From 0 0 2") +
+            "DirectionToLight 0 0 1 LightColor 1 1 1\nAmbientLight 0.1 0.1 0.1\nBackgroundColor 0 0 1\n" +
+            "Sphere Center 0 0 0 Radius 0.3 Material Diffuse 1 0 0 SpecularHighlight 0 0 0 PhongConstant 1\n"), new TextBox()).rayTrace(1);
+        int across = 0, down = 0;
+        for (int k = 0; k < picture.Width; k++)
+            if (picture.GetPixel(k, picture.Height / 2).B == 0) across++;
+        for (int k = 0; k < picture.Height; k++)
+            if (picture.GetPixel(picture.Width / 2, k).B == 0) down++;
+        Assert.True(down > 20, down.ToString());
+        Assert.InRange(across, down - 2, down + 2);
+    }
+
+    [Fact]
     public void EachKindOfSceneLineIsTaken()
     {
         string file = SceneFile(Camera.Replace("LookAt 0 0 0", "LookAt 0 0 -2") +

@@ -122,6 +122,8 @@ namespace Smithy
             Vector d = new Vector(lookat, lookFrom);
             Vector u = d.crossProduct(lookUp);
             Vector v = u.crossProduct(d);
+            u.normalize();
+            v.normalize();
 
             double distanceToLookAt = lookFrom.distanceTo(lookat);
 
