@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 
 namespace Smithy {
@@ -8,18 +9,18 @@ namespace Smithy {
     {
         public Vector parseVector(string stringContainingVector) {
             string[] split = stringContainingVector.Split(' ');
-            double xd = Double.Parse(split[0]);
-            double yd = Double.Parse(split[1]);
-            double zd = Double.Parse(split[2]);
+            double xd = Double.Parse(split[0], CultureInfo.InvariantCulture);
+            double yd = Double.Parse(split[1], CultureInfo.InvariantCulture);
+            double zd = Double.Parse(split[2], CultureInfo.InvariantCulture);
             Vector directionToLight = new Vector(xd,yd,zd);
             return directionToLight;
         }
 
         public MyColor parseColor(string stringContainingColor) {
             string[] split = stringContainingColor.Split(' ');
-            double xd = Double.Parse(split[0]);
-            double yd = Double.Parse(split[1]);
-            double zd = Double.Parse(split[2]);
+            double xd = Double.Parse(split[0], CultureInfo.InvariantCulture);
+            double yd = Double.Parse(split[1], CultureInfo.InvariantCulture);
+            double zd = Double.Parse(split[2], CultureInfo.InvariantCulture);
             return new MyColor((int)(xd * 255), (int)(yd * 255), (int)(zd * 255));
 
         }
@@ -69,7 +70,7 @@ namespace Smithy {
                 }
                 else if (line.StartsWith("FieldOfView"))
                 {
-                    fieldOfView = Double.Parse(line.Substring("FieldOfView ".Length));
+                    fieldOfView = Double.Parse(line.Substring("FieldOfView ".Length), CultureInfo.InvariantCulture);
                     debug.AppendText("\r\nFieldOfView " + fieldOfView);
                 }
                 else if (line.StartsWith("DirectionToLight "))
@@ -104,7 +105,7 @@ namespace Smithy {
                         Point centerPoint = parseVector(line.Substring(lastIndexOf + "Center ".Length)).asPoint();
                         lastIndexOf = line.LastIndexOf("Radius");
                         string[] radiusSplit = line.Substring(lastIndexOf + "Radius ".Length).Split();
-                        double radius = Double.Parse(radiusSplit[0]);
+                        double radius = Double.Parse(radiusSplit[0], CultureInfo.InvariantCulture);
                         debug.AppendText("\r\nSphere Center " + centerPoint.ToString() + " Radius " + radius);
                         newMatter = new Sphere(centerPoint, radius);
                     }
@@ -122,7 +123,7 @@ namespace Smithy {
                         debug.AppendText(t[t.Count-1].ToString() + " ");
                         char[] splitters = { ' ' };
                         string[] vectorSplit = toParse.Split(splitters,4); //isolates the x y z coordinates
-                        toParse = vectorSplit[3];
+                        toParse = vectorSplit.Length > 3 ? vectorSplit[3] : ""; //nothing may follow the last vertex
                         toParse = toParse.Trim();
                         toParse = toParse.TrimStart(' ');
                     }
@@ -149,7 +150,7 @@ namespace Smithy {
                     lastIndexOf = line.LastIndexOf("PhongConstant");
                     if (lastIndexOf > 0)
                     {
-                        newMatter.setPhongConstant(Double.Parse(line.Substring(lastIndexOf + "PhongConstant ".Length).Split()[0]));
+                        newMatter.setPhongConstant(Double.Parse(line.Substring(lastIndexOf + "PhongConstant ".Length).Split()[0], CultureInfo.InvariantCulture));
                         debug.AppendText(" PhongConstant " + newMatter.getPhongConstant());
                     }
 
@@ -170,7 +171,7 @@ namespace Smithy {
                     lastIndexOf = line.LastIndexOf("IndexOfRefraction");
                     if (lastIndexOf > 0)
                     {
-                        newMatter.setIndexOfRefraction(Double.Parse(line.Substring(lastIndexOf + "IndexOfRefraction ".Length).Split()[0]));
+                        newMatter.setIndexOfRefraction(Double.Parse(line.Substring(lastIndexOf + "IndexOfRefraction ".Length).Split()[0], CultureInfo.InvariantCulture));
                         debug.AppendText(" IndexOfRefraction " + newMatter.getIndexOfRefraction());
                     }
 
@@ -178,6 +179,9 @@ namespace Smithy {
                 }
             }
             file.Close();
+            newWorld.setLight(new Light(directionToLight, lightColor.getColor())); //the defaults where the file names none
+            newWorld.setAmbientColor(ambientColor);
+            newWorld.setBackgroundColor(bgcolor);
             Camera cam = new Camera(imageWidth, imageHeight, camLookAt, camLookFrom, camLookUp, fieldOfView);
             newWorld.setCamera(cam);
             debug.AppendText("\r\nAdded " + newWorld.getMatterCount() + " geometries.");

@@ -32,6 +32,10 @@ public class GeometryTests
         Assert.InRange(camera.getPitch(), Math.PI / 2 - 0.001, Math.PI / 2 - 0.000001);
         camera.incrementPitch(-20);
         Assert.InRange(camera.getPitch(), -Math.PI / 2 + 0.000001, -Math.PI / 2 + 0.001);
+
+        Camera given = new Camera(100, 100, new Point(0, 1, 0), new Point(0, 0, 0), new Vector(0, 0, 1), 45);
+        given.moveForward(1);
+        AssertAt(0, 1, 0, given.getLookFrom());
     }
 
     [Fact]
@@ -48,6 +52,12 @@ public class GeometryTests
         AssertAt(cell.getX(), cell.getY(), cell.getZ(), (Point)hit);
         Assert.IsNotType<Point>(map.findIntersectionWith(new Ray(new Point(100, 0, 100), new Vector(0, 0, -1))));
         Assert.IsNotType<Point>(map.findIntersectionWith(new Ray(new Point(0.35, -0.15, 100), new Vector(0, 0, 1))));
+
+        double[][] larger = new double[32][];
+        for (int x = 0; x < 32; x++)
+            larger[x] = new double[16];
+        map.setHeightMap(larger);
+        AssertAt(1.5, 0.7, 0, (Point)map.findIntersectionWith(new Ray(new Point(1.5, 0.7, 100), new Vector(0, 0, -1))));
     }
 
     [Fact]
@@ -58,14 +68,18 @@ public class GeometryTests
         AssertAt(1, 1, 2, (Point)box.findIntersectionWith(new Ray(new Point(1, 1, 7), new Vector(0, 0, -1))));
         AssertAt(1, 1, 1.5, (Point)box.findIntersectionWith(new Ray(new Point(1, 1, 0.5), new Vector(0, 0, 1))));
         Assert.IsNotType<Point>(box.findIntersectionWith(new Ray(new Point(1, 1, -5), new Vector(0, 0, -1))));
+        Assert.IsNotType<Point>(box.findIntersectionWith(new Ray(new Point(5, 1, -5), new Vector(0, 0, 1))));
+        AssertAt(0.0875, 0, 3.2 - 2.5 * 1.7 / 2.4, (Point)box.findIntersectionWith(new Ray(new Point(-1.4, -1.7, 3.2), new Vector(2.1, 2.4, -2.5))));
     }
 
     [Fact]
     public void PlaneIsHitAheadButNotBehindOrAlongside()
     {
         Plane plane = new Plane(new Vector(0, 0, 2), new Point(5, 5, 1));
-        AssertAt(0.5, 0, 1, (Point)plane.findIntersectionWith(new Ray(new Point(0, 0, 0), new Vector(0.5, 0, 1))));
-        Assert.IsNotType<Point>(plane.findIntersectionWith(new Ray(new Point(0, 0, 0), new Vector(0, 0, -1))));
-        Assert.IsNotType<Point>(plane.findIntersectionWith(new Ray(new Point(0, 0, 0), new Vector(1, 0, 0))));
+        Ray hit = (Ray)plane.findIntersectionWith(new Ray(new Point(0, 0, 0), new Vector(0.5, 0, 1)));
+        AssertAt(0.5, 0, 1, hit.getOrigin());
+        AssertAt(0, 0, -1, hit.getDirection().asPoint());
+        Assert.IsNotType<Ray>(plane.findIntersectionWith(new Ray(new Point(0, 0, 0), new Vector(0, 0, -1))));
+        Assert.IsNotType<Ray>(plane.findIntersectionWith(new Ray(new Point(0, 0, 0), new Vector(1, 0, 0))));
     }
 }

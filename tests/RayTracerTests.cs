@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using Smithy;
@@ -55,25 +56,39 @@ public class RayTracerTests
         string file = SceneFile(Camera.Replace("LookAt 0 0 0", "LookAt 0 0 -2") +
             "DirectionToLight 0 0 2 LightColor 1 0.5 0\n" +
             "Sphere Center 1 2 3 Radius 0.5 Material Diffuse 1 0 0 SpecularHighlight 0 1 0 PhongConstant 32 Reflective 0.2 0.2 0.2 Transparent 0.4 0.4 0.4 IndexOfRefraction 1.5\n" +
-            "Triangle 0 0 0 1 0 0 0 1 0 Material Diffuse 0 0 1 SpecularHighlight 1 1 1 PhongConstant 4\n");
+            "Triangle 0 0 0 1 0 0 0 1 0 Material Diffuse 0 0 1 SpecularHighlight 1 1 1 PhongConstant 4\n" +
+            "Triangle 0 0 0 1 0 0 0 1 0\n");
         TextBox debug = new TextBox();
         World parsed = new SceneParser().parse(file, debug);
 
         Assert.Contains("Sphere Center ( 1, 2, 3 ) Radius 0.5 Diffuse [255,0,0] Specular [0,255,0] PhongConstant 32 Reflective [51,51,51] Transparent [102,102,102] IndexOfRefraction 1.5", debug.Text);
         Assert.Contains("Triangle ( 0, 0, 0 ) ( 1, 0, 0 ) ( 0, 1, 0 )  Diffuse [0,0,255]", debug.Text);
-        Assert.Contains("Added 2 geometries.", debug.Text);
+        Assert.Contains("Added 3 geometries.", debug.Text);
         Assert.Equal(-2, parsed.getCamera().getLookAt().getZ());
         Assert.Equal(1, parsed.getCamera().getLookFrom().getZ());
         Assert.Equal(1, parsed.getCamera().getLookUp().getY());
         Assert.Equal(28, parsed.getCamera().getFieldOfView());
         Assert.Equal(1, parsed.getLight().getDirectionToLight().getZ());
         Assert.Equal(Color.FromArgb(255, 127, 0).ToArgb(), parsed.getLight().getLightColor().getColor().ToArgb());
+        Assert.Equal(Color.Black.ToArgb(), parsed.rayTrace(1).GetPixel(0, 0).ToArgb());
 
         World loaded = new World();
         loaded.loadSceneFromFile(file);
-        Assert.Equal(2, loaded.getMatterCount());
+        Assert.Equal(3, loaded.getMatterCount());
         Assert.Equal(-2, loaded.getCamera().getLookAt().getZ());
         Assert.Equal(loaded.getLight().getLightColor().getColor().ToArgb(), parsed.getLight().getLightColor().getColor().ToArgb());
+
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            loaded.loadSceneFromFile(file);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+        Assert.Equal(Color.FromArgb(255, 127, 0).ToArgb(), loaded.getLight().getLightColor().getColor().ToArgb());
     }
 
     [Fact]
@@ -114,6 +129,16 @@ public class RayTracerTests
         Assert.True(world.isInShadow(new Point(0, 0, 1), 0));
         Assert.False(world.isInShadow(new Point(0, 0, 6), 1));
         Assert.False(world.isInShadow(new Point(3, 0, 1), 0));
+
+        World floor = new World();
+        floor.setLight(new Light(new Vector(0, 0, 1), Color.White));
+        floor.setAmbientColor(new MyColor(0, 0, 0));
+        floor.setBackgroundColor(new MyColor(0, 0, 255));
+        Plane plane = new Plane(new Vector(0, 0, 1), new Point(0, 0, -1));
+        plane.setDiffuseColor(new MyColor(255, 0, 0));
+        floor.addMatter(plane);
+        Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), floor.traceRayTree(1, new Ray(new Point(), new Vector(0, 0, -1))).getColor().ToArgb());
+        Assert.True(floor.isInShadow(new Point(0, 0, -2), 1));
     }
 
     [Fact]

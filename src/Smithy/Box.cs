@@ -9,6 +9,8 @@ namespace Smithy
 
 		private Plane[] intersectionPlanes;
 
+		private const double tolerance = 1e-9;//allows for rounding in a point where a ray meets a face
+
 		public Box(Point corner1, Point corner2)
 		{
 			double upperX = Math.Max (corner1.getX (), corner2.getX ());
@@ -37,12 +39,12 @@ namespace Smithy
 			if (other is Point) {
 				Point p = (Point)other;
 
-				if (p.getX () <= this.upperCorner.getX () &&
-					p.getY () <= this.upperCorner.getY () &&
-					p.getZ () <= this.upperCorner.getZ () && 
-					p.getX () >= this.lowerCorner.getX () &&
-					p.getY () >= this.lowerCorner.getY () &&
-					p.getZ () >= this.lowerCorner.getZ ()) {
+				if (p.getX () <= this.upperCorner.getX () + tolerance &&
+					p.getY () <= this.upperCorner.getY () + tolerance &&
+					p.getZ () <= this.upperCorner.getZ () + tolerance && 
+					p.getX () >= this.lowerCorner.getX () - tolerance &&
+					p.getY () >= this.lowerCorner.getY () - tolerance &&
+					p.getZ () >= this.lowerCorner.getZ () - tolerance) {
 					return new Point (p.getX (), p.getY (), p.getZ ());
 				}
 			} else if (other is Ray) {
@@ -60,8 +62,9 @@ namespace Smithy
 				Point closestIntersect = null;
 				for(int i = 0; i < intersectionPlanes.Length; i++){
 					Geometry possibleIntersect = intersectionPlanes [i].findIntersectionWith (r);
-					if (possibleIntersect is Point) {
-						Point testIntersect = (Point)possibleIntersect;
+					//a plane is hit only where the ray meets the face that lies in it
+					if (possibleIntersect is Ray && this.findIntersectionWith (((Ray)possibleIntersect).getOrigin ()) is Point) {
+						Point testIntersect = ((Ray)possibleIntersect).getOrigin ();
 						double testDistance = r.getOrigin ().distanceTo (testIntersect);
 						if (testDistance < closestDistance) {
 							closestDistance = testDistance;

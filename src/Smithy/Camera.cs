@@ -26,8 +26,7 @@ namespace Smithy
 			this.lookUp.normalize();
 			this.fieldOfView = fieldOfView;
 			
-			this.heading = 0;
-			this.pitch = 0; //not at singularity, but not aiming anywhere by default
+			this.moveToPosition (lookFrom); //sets heading and pitch to aim at lookAt
 		}
 
 		public Camera(Point lookAt, Point lookFrom, Vector lookUp){

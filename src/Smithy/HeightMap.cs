@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using OpenTK.Graphics.OpenGL;
 
@@ -37,6 +38,12 @@ namespace Smithy
 			heightmap = hm;
 			width = (uint)hm.Length;
 			length = (uint)hm[0].Length;
+			colors = new HeightMap(width, length, underlay).colors;//colors of a map of the new size
+			Point low = this.getAsPoint(0, 0);
+			Point high = this.getAsPoint(width - 1, length - 1);
+			low.setZ(Math.Min(0, hm.SelectMany(row => row).Min()));
+			high.setZ(Math.Max(0, hm.SelectMany(row => row).Max()));
+			this.boundingBox = new Box(low, high);
 		}
 
         public void setCenter(double[] c){
@@ -256,17 +263,19 @@ namespace Smithy
                     Point pt3 = this.getAsPoint(x - 1, y - 1);
                     Point pt4 = this.getAsPoint(x, y - 1);
 
-                    GL.Normal3(pt1.getX(), pt1.getY(), pt1.getZ());
+                    //each triangle is lit by its own slope
+                    Vector normal1 = new Vector(pt2, pt1).crossProduct(new Vector(pt4, pt1));
+                    Vector normal2 = new Vector(pt4, pt3).crossProduct(new Vector(pt2, pt3));
+                    normal1.normalize();
+                    normal2.normalize();
+
+                    GL.Normal3(normal1.asVector3());
                     GL.Vertex3(pt1.getX(), pt1.getY(), pt1.getZ());
-                    GL.Normal3(pt2.getX(), pt2.getY(), pt2.getZ());
                     GL.Vertex3(pt2.getX(), pt2.getY(), pt2.getZ());
-                    GL.Normal3(pt4.getX(), pt4.getY(), pt4.getZ());
                     GL.Vertex3(pt4.getX(), pt4.getY(), pt4.getZ());
-                    GL.Normal3(pt3.getX(), pt3.getY(), pt3.getZ());
+                    GL.Normal3(normal2.asVector3());
                     GL.Vertex3(pt3.getX(), pt3.getY(), pt3.getZ());
-                    GL.Normal3(pt4.getX(), pt4.getY(), pt4.getZ());
                     GL.Vertex3(pt4.getX(), pt4.getY(), pt4.getZ());
-                    GL.Normal3(pt2.getX(), pt2.getY(), pt2.getZ());
                     GL.Vertex3(pt2.getX(), pt2.getY(), pt2.getZ());
 
                     GL.End();

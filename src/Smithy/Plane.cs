@@ -9,6 +9,12 @@ namespace Smithy
 			this.normal = normal;
 			this.normal.normalize ();
 			this.pointOnPlane = pointOnPlane;
+			this.diffuseColor = new MyColor(0, 0, 0);
+			this.specularColor = new MyColor(0, 0, 0);
+			this.reflectiveColor = new MyColor(0, 0, 0);
+			this.transparentColor = new MyColor(0, 0, 0);
+			this.indexOfRefraction = 1;
+			this.phongConstant = 1;
 		}
 
 
@@ -40,7 +46,7 @@ namespace Smithy
 					normal = new Vector().subtract(normal);
 				}
 				Point intersectionPoint = new Vector(r.getOrigin()).add (r.getDirection ().multiply (t)).asPoint ();
-				return intersectionPoint;
+				return new Ray(intersectionPoint, normal);
 			}
 			return new Null();
 		}

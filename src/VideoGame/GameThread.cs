@@ -176,7 +176,7 @@ namespace Smithy
                 this.player1Camera.moveForward(player1Speed * time_diff);
                 double meltSpeed = 2.0;
                 uint mapX = this.heightMap.toHeightMapX(this.player1Camera.getLookFrom().getX());
-                uint mapY = this.heightMap.toHeightMapX(this.player1Camera.getLookFrom().getY());
+                uint mapY = this.heightMap.toHeightMapY(this.player1Camera.getLookFrom().getY());
                 if (mapX < this.heightMap.getWidth() && mapY < this.heightMap.getLength())
                     if (this.snowMap.getHeightAt(mapX, mapY) > this.heightMap.getHeightAt(mapX, mapY))
                         this.snowMap.setHeightAt(mapX, mapY, this.snowMap.getHeightAt(mapX, mapY) - meltSpeed * time_diff);
@@ -186,7 +186,7 @@ namespace Smithy
                 this.player1Camera.moveForward(player1Speed * -time_diff);
                 double meltSpeed = 2.0;
                 uint mapX = this.heightMap.toHeightMapX(this.player1Camera.getLookFrom().getX());
-                uint mapY = this.heightMap.toHeightMapX(this.player1Camera.getLookFrom().getY());
+                uint mapY = this.heightMap.toHeightMapY(this.player1Camera.getLookFrom().getY());
                 if (mapX < this.heightMap.getWidth() && mapY < this.heightMap.getLength())
                     if (this.snowMap.getHeightAt(mapX, mapY) > this.heightMap.getHeightAt(mapX, mapY))
                         this.snowMap.setHeightAt(mapX, mapY, this.snowMap.getHeightAt(mapX, mapY) - meltSpeed * time_diff);
@@ -230,7 +230,7 @@ namespace Smithy
             {
                 double moundSpeed = 8.0;
                 uint mapX = this.heightMap.toHeightMapX(this.player1Camera.getLookFrom().getX());
-                uint mapY = this.heightMap.toHeightMapX(this.player1Camera.getLookFrom().getY());
+                uint mapY = this.heightMap.toHeightMapY(this.player1Camera.getLookFrom().getY());
                 if (mapX < this.heightMap.getWidth() && mapY < this.heightMap.getLength())
                 {
                     if (this.snowMap.getHeightAt(mapX, mapY) > this.heightMap.getHeightAt(mapX, mapY))
