@@ -44,6 +44,9 @@ namespace Smithy {
             MyColor lightColor = new MyColor(255,255,255);
             MyColor ambientColor = new MyColor(25,25,25);
             MyColor bgcolor = new MyColor(0,0,0);
+            newWorld.setLight(new Light(directionToLight, lightColor.getColor())); //the defaults where the file names none
+            newWorld.setAmbientColor(ambientColor);
+            newWorld.setBackgroundColor(bgcolor);
             Geometry newMatter = new Null();
             debug.AppendText("\r\nParsing file " + filename);
             string line;
@@ -179,9 +182,6 @@ namespace Smithy {
                 }
             }
             file.Close();
-            newWorld.setLight(new Light(directionToLight, lightColor.getColor())); //the defaults where the file names none
-            newWorld.setAmbientColor(ambientColor);
-            newWorld.setBackgroundColor(bgcolor);
             Camera cam = new Camera(imageWidth, imageHeight, camLookAt, camLookFrom, camLookUp, fieldOfView);
             newWorld.setCamera(cam);
             debug.AppendText("\r\nAdded " + newWorld.getMatterCount() + " geometries.");

@@ -62,11 +62,11 @@ namespace Smithy
 				Point closestIntersect = null;
 				for(int i = 0; i < intersectionPlanes.Length; i++){
 					Geometry possibleIntersect = intersectionPlanes [i].findIntersectionWith (r);
-					//a plane is hit only where the ray meets the face that lies in it
-					if (possibleIntersect is Ray && this.findIntersectionWith (((Ray)possibleIntersect).getOrigin ()) is Point) {
+					if (possibleIntersect is Ray) {
 						Point testIntersect = ((Ray)possibleIntersect).getOrigin ();
 						double testDistance = r.getOrigin ().distanceTo (testIntersect);
-						if (testDistance < closestDistance) {
+						//a plane is hit only where the ray meets the face that lies in it
+						if (testDistance < closestDistance && this.findIntersectionWith (testIntersect) is Point) {
 							closestDistance = testDistance;
 							closestIntersect = testIntersect;
 						}
