@@ -10,7 +10,7 @@ namespace Smithy {
             this.color = c;
         }
 
-        public string ToString()
+        public override string ToString()
         {
             return "[" + this.color.R + "," + this.color.G + "," + this.color.B + "]";
         }

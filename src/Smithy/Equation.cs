@@ -20,7 +20,7 @@ namespace Smithy
             this.leftHandSide = this.rightHandSide;
             this.rightHandSide = temp;
         }
-        public string ToString()
+        public override string ToString()
         {
             return (this.leftHandSide.ToString()) + " = " + (this.rightHandSide.ToString());
         }

@@ -53,7 +53,7 @@ namespace Smithy {
             throw new System.NotImplementedException();
         }
 
-        public string ToString()
+        public override string ToString()
         {
             return "( " + this.x + ", "
                         + this.y + ", "

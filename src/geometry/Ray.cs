@@ -21,7 +21,7 @@ namespace Smithy {
             throw new System.NotImplementedException();
         }
 
-        public string ToString() {
+        public override string ToString() {
             return "Origin: " + this.origin.ToString() + ", Dir: " + this.direction.ToString();
         }
     }

@@ -27,7 +27,7 @@ namespace Smithy {
             return v;
         }
 
-        public string ToString() {
+        public override string ToString() {
             return "< " + vx + ", " + vy + ", " + vz + " >";
         }
 
