@@ -39,28 +39,15 @@ namespace Smithy
                 matter[1].setSpecularColor(new MyColor(Color.FromArgb(255, 255, 255)));
                 matter[1].setPhongConstant(.5);
 
-                Polygon vector = new Polygon();
-                vector.add(new Point( 1.0, -2.0, 4.0));
-                vector.add(new Point(-1.0, 2.0, 4.0));
-                vector.add(new Point( -1.0, -2.0, 4.0));
-                vector.setDiffuseColor(new MyColor(Color.FromArgb(255, 255, 0)));
-                vector.setSpecularColor(new MyColor(Color.FromArgb(255, 255, 255)));
-                vector.setPhongConstant(2);
+                Polygon triangle = new Polygon();
+                triangle.add(new Point( 1.0, -2.0, 4.0));
+                triangle.add(new Point(-1.0, 2.0, 4.0));
+                triangle.add(new Point( -1.0, -2.0, 4.0));
+                triangle.setDiffuseColor(new MyColor(Color.FromArgb(255, 255, 0)));
+                triangle.setSpecularColor(new MyColor(Color.FromArgb(255, 255, 255)));
+                triangle.setPhongConstant(2);
 
-                Vector det = new Vector(-.05, 0, 1);
-                det.normalize();
-                Ray ray = new Ray(new Point(), det);
-
-                Geometry intersection = vector.findIntersectionWith(ray);
-                if(intersection is Ray)
-                {
-                    Ray intersectionRay = (Ray) intersection;
-                }
-
-
-
-
-                matter.Add(vector);
+                matter.Add(triangle);
             }
 
         }
@@ -138,19 +125,17 @@ namespace Smithy
             {
                 for (int j = 0; j < height; j++)
                 {
-                    Vector temp = new Vector();
                     double newu = (i - 0) * (basicR - basicL) / (width - 0) + basicL;
                     double newv = (j - 0) * (basicT - basicB) / (height - 0) + basicB;
                     double neww = 0;
-                    Point Pixelcoord = new Point(newu, newv, neww);
 
-                    Vector temp1 = new Vector(lookat);
-                    temp1 = temp1.add(u.multiply(newu));
-                    temp1 = temp1.add(v.multiply(newv));
-                    temp1 = temp1.add(d.multiply(neww));
+                    Vector pixelPosition = new Vector(lookat);
+                    pixelPosition = pixelPosition.add(u.multiply(newu));
+                    pixelPosition = pixelPosition.add(v.multiply(newv));
+                    pixelPosition = pixelPosition.add(d.multiply(neww));
 
-                    temp = new Vector(temp1.asPoint(), lookFrom);
-                    Ray lightRay = new Ray(lookFrom, temp);
+                    Vector pixelDirection = new Vector(pixelPosition.asPoint(), lookFrom);
+                    Ray lightRay = new Ray(lookFrom, pixelDirection);
 
                     MyColor colorValue = traceRayTree(levels, lightRay);
                     finalImage.SetPixel(i, height - j - 1, colorValue.getColor());
@@ -209,13 +194,13 @@ namespace Smithy
             MyColor diffuseColor = new MyColor(Color.Black);
             MyColor specularColor = new MyColor(Color.Black);
 
-            double specularInternsityProduct = 1;
+            double specularIntensityProduct = 1;
 
             //check for shadows
             if (!isInShadow(theRay.getOrigin(), currentMatterIndex))
             {
 
-                //diffuse MyColor Oallada = Kd * Od * Sallada(N dot L)
+                //diffuse color O = Kd * Od * S(N dot L)
                 Vector vectorTotal = 
                     normaln.add(
                             new Vector( 0.25 - 0.5 * random.NextDouble(), 0.25 - 0.5 * random.NextDouble(),  0.25 - 0.5 * random.NextDouble())
@@ -223,38 +208,38 @@ namespace Smithy
                 vectorTotal.normalize();
 
                 double ODotL = normaln.dotProduct(light.getDirectionToLight());
-                diffuseColor = light.getLightColor().multiply(Math.Max(0, ODotL));//MyColor->Scalar Multiplication
+                diffuseColor = light.getLightColor().multiply(Math.Max(0, ODotL));//color->scalar multiplication
 
 
 
 
 
-                //Specular MyColor Oallada = Ks * Ol * Sallada (R dot J)^f
+                //Specular color O = Ks * Ol * S (R dot J)^f
                 double RDotJ = n0.dotProduct(reflectionVector);
 
                
                 specularColor = light.getLightColor().multiply(this.matter[currentMatterIndex].getSpecularColor());
 
-                double temp1 = reflectionVector.dotProduct(normaln) - lVector.dotProduct(normaln);
-                if (temp1 > .00001)
+                double dotProductDifference = reflectionVector.dotProduct(normaln) - lVector.dotProduct(normaln);
+                if (dotProductDifference > .00001)
                 {
                     MessageBox.Show("Assertion error! Reflection vector has different dot product with normal than light vector does with normal: " + reflectionVector.dotProduct(normaln) + ", " + lVector.dotProduct(normaln));
                 }
-                double temp2 = lVector.crossProduct(reflectionVector).dotProduct(normaln);
+                double normalOffPlane = lVector.crossProduct(reflectionVector).dotProduct(normaln);
 
-                if (temp2 > 0.0001)
+                if (normalOffPlane > 0.0001)
                 {
-                    MessageBox.Show("Assertion error! Reflection vector, light vector, and normal vector are not in the same plane! " + temp2);
+                    MessageBox.Show("Assertion error! Reflection vector, light vector, and normal vector are not in the same plane! " + normalOffPlane);
                 }
 
-                double temp3 = lVector.crossProduct(reflectionVector).dotProduct(n0);
+                double eyeOffPlane = lVector.crossProduct(reflectionVector).dotProduct(n0);
 
-                if (temp3 > 1) //allow some error out of caution.
+                if (eyeOffPlane > 1) //allow some error out of caution.
                 {
-                    MessageBox.Show("This is abnormal! Reflection vector, light vector, and eye vector are not in the same plane! " + temp3);
+                    MessageBox.Show("This is abnormal! Reflection vector, light vector, and eye vector are not in the same plane! " + eyeOffPlane);
                 }
 
-                specularInternsityProduct = Math.Pow(Math.Max(0, RDotJ), this.matter[currentMatterIndex].getPhongConstant());
+                specularIntensityProduct = Math.Pow(Math.Max(0, RDotJ), this.matter[currentMatterIndex].getPhongConstant());
             }
             
 
@@ -263,16 +248,16 @@ namespace Smithy
     
            
 
-            Vector vkoo = normaln.multiply(2).multiply(normaln.dotProduct(new Vector().subtract(lightRay.getDirection()))).subtract(new Vector().subtract(lightRay.getDirection()));
+            Vector mirrorDirection = normaln.multiply(2).multiply(normaln.dotProduct(new Vector().subtract(lightRay.getDirection()))).subtract(new Vector().subtract(lightRay.getDirection()));
             MyColor reflectiveColor = new MyColor(Color.Black);
 
             if (this.matter[currentMatterIndex].getReflectiveColor().magnitude() > 0)
             {
-                double vkooEpsilon = .00001;
-                vkoo.normalize();
-                Point newPoint = new Vector(theRay.getOrigin()).add(vkoo.multiply(vkooEpsilon)).asPoint();
-                Ray vkooRay = new Ray(newPoint, vkoo);
-                reflectiveColor = this.matter[currentMatterIndex].getReflectiveColor().multiply(traceRayTree(levels - 1, vkooRay));
+                double mirrorEpsilon = .00001;
+                mirrorDirection.normalize();
+                Point newPoint = new Vector(theRay.getOrigin()).add(mirrorDirection.multiply(mirrorEpsilon)).asPoint();
+                Ray mirrorRay = new Ray(newPoint, mirrorDirection);
+                reflectiveColor = this.matter[currentMatterIndex].getReflectiveColor().multiply(traceRayTree(levels - 1, mirrorRay));
             }
 
             //transmissive color
@@ -294,22 +279,20 @@ namespace Smithy
 
                 Vector vectorT = new Vector().subtract(normaln).multiply(Math.Cos(thetaR)).add(vectorZ.multiply(Math.Sin(thetaR)));
                 vectorT.normalize();
-                double vktEpsilon = .00001;
-                Point newPoint = new Vector(theRay.getOrigin()).add(vectorT.multiply(vktEpsilon)).asPoint();
-                Ray vktRay = new Ray(newPoint, vectorT);
+                double transmittedEpsilon = .00001;
+                Point newPoint = new Vector(theRay.getOrigin()).add(vectorT.multiply(transmittedEpsilon)).asPoint();
+                Ray transmittedRay = new Ray(newPoint, vectorT);
 
 
-                transmissiveColor = this.matter[currentMatterIndex].getTransparentColor().multiply(traceRayTree(levels - 1, vktRay));
+                transmissiveColor = this.matter[currentMatterIndex].getTransparentColor().multiply(traceRayTree(levels - 1, transmittedRay));
             }
 
             //reflective component + transmissive component + ambient component + specular component
             //final output color sums up all color components
             OutputColor = transmissiveColor.add(
                                         reflectiveColor.add(
-                                            this.matter[currentMatterIndex].getDiffuseColor().multiply(this.ambientColor.add(diffuseColor)).add(specularColor.multiply(specularInternsityProduct)
+                                            this.matter[currentMatterIndex].getDiffuseColor().multiply(this.ambientColor.add(diffuseColor)).add(specularColor.multiply(specularIntensityProduct)
                                             )));
-
-            double RDotL = reflectionVector.dotProduct(lVector);
 
             return OutputColor;
 
