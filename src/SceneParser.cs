@@ -12,8 +12,7 @@ namespace Smithy {
             double xd = Double.Parse(split[0], CultureInfo.InvariantCulture);
             double yd = Double.Parse(split[1], CultureInfo.InvariantCulture);
             double zd = Double.Parse(split[2], CultureInfo.InvariantCulture);
-            Vector directionToLight = new Vector(xd,yd,zd);
-            return directionToLight;
+            return new Vector(xd,yd,zd);
         }
 
         public MyColor parseColor(string stringContainingColor) {
@@ -128,7 +127,6 @@ namespace Smithy {
                         string[] vectorSplit = toParse.Split(splitters,4); //isolates the x y z coordinates
                         toParse = vectorSplit.Length > 3 ? vectorSplit[3] : ""; //nothing may follow the last vertex
                         toParse = toParse.Trim();
-                        toParse = toParse.TrimStart(' ');
                     }
                     newMatter = new Polygon(t);
                 }

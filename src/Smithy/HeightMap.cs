@@ -18,7 +18,7 @@ namespace Smithy
         private double scale;//scale of spacing between each heightmap unit to cartesian distance
 
         private uint width;//number of height map units on one side
-        private uint length;//number of width map units on the other (the two sides would be of equal length in a square map)
+        private uint length;//number of height map units on the other (the two sides would be of equal length in a square map)
 
         private float[][][] colors;
 

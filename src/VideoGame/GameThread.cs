@@ -228,39 +228,39 @@ namespace Smithy
             }
             if (keysDown["C"])
             {
-                double moundSpeed = 8.0;
+                double digSpeed = 8.0;
                 uint mapX = this.heightMap.toHeightMapX(this.player1Camera.getLookFrom().getX());
                 uint mapY = this.heightMap.toHeightMapY(this.player1Camera.getLookFrom().getY());
                 if (mapX < this.heightMap.getWidth() && mapY < this.heightMap.getLength())
                 {
                     if (this.snowMap.getHeightAt(mapX, mapY) > this.heightMap.getHeightAt(mapX, mapY))
-                        this.snowMap.setHeightAt(mapX, mapY, this.snowMap.getHeightAt(mapX, mapY) - moundSpeed * time_diff);
+                        this.snowMap.setHeightAt(mapX, mapY, this.snowMap.getHeightAt(mapX, mapY) - digSpeed * time_diff);
                     if (mapX > 1)
-                        this.snowMap.setHeightAt(mapX - 1, mapY, this.snowMap.getHeightAt(mapX - 1, mapY) - (moundSpeed / 2.0) * time_diff);
+                        this.snowMap.setHeightAt(mapX - 1, mapY, this.snowMap.getHeightAt(mapX - 1, mapY) - (digSpeed / 2.0) * time_diff);
                     if (mapY > 1)
-                        this.snowMap.setHeightAt(mapX, mapY - 1, this.snowMap.getHeightAt(mapX, mapY - 1) - (moundSpeed / 2.0) * time_diff);
+                        this.snowMap.setHeightAt(mapX, mapY - 1, this.snowMap.getHeightAt(mapX, mapY - 1) - (digSpeed / 2.0) * time_diff);
                     if ((mapX + 1) < this.snowMap.getWidth())
-                        this.snowMap.setHeightAt(mapX + 1, mapY, this.snowMap.getHeightAt(mapX + 1, mapY) - (moundSpeed / 2.0) * time_diff);
+                        this.snowMap.setHeightAt(mapX + 1, mapY, this.snowMap.getHeightAt(mapX + 1, mapY) - (digSpeed / 2.0) * time_diff);
                     if ((mapY + 1) < this.snowMap.getLength())
-                        this.snowMap.setHeightAt(mapX, mapY + 1, this.snowMap.getHeightAt(mapX, mapY + 1) - (moundSpeed / 2.0) * time_diff);
+                        this.snowMap.setHeightAt(mapX, mapY + 1, this.snowMap.getHeightAt(mapX, mapY + 1) - (digSpeed / 2.0) * time_diff);
                 }
             }
             if (keysDown["V"])
             {
-                double valleySpeed = 8.0;
+                double moundSpeed = 8.0;
                 uint mapX = this.heightMap.toHeightMapX(this.player1Camera.getLookFrom().getX());
                 uint mapY = this.heightMap.toHeightMapY(this.player1Camera.getLookFrom().getY());
                 if (mapX < this.heightMap.getWidth() && mapY < this.heightMap.getLength())
                 {
-                    this.snowMap.setHeightAt(mapX, mapY, this.snowMap.getHeightAt(mapX, mapY) + valleySpeed * time_diff);
+                    this.snowMap.setHeightAt(mapX, mapY, this.snowMap.getHeightAt(mapX, mapY) + moundSpeed * time_diff);
                     if (mapX > 1)
-                        this.snowMap.setHeightAt(mapX - 1, mapY, this.snowMap.getHeightAt(mapX - 1, mapY) + (valleySpeed / 2.0) * time_diff);
+                        this.snowMap.setHeightAt(mapX - 1, mapY, this.snowMap.getHeightAt(mapX - 1, mapY) + (moundSpeed / 2.0) * time_diff);
                     if (mapY > 1)
-                        this.snowMap.setHeightAt(mapX, mapY - 1, this.snowMap.getHeightAt(mapX, mapY - 1) + (valleySpeed / 2.0) * time_diff);
+                        this.snowMap.setHeightAt(mapX, mapY - 1, this.snowMap.getHeightAt(mapX, mapY - 1) + (moundSpeed / 2.0) * time_diff);
                     if ((mapX + 1) < this.snowMap.getWidth())
-                        this.snowMap.setHeightAt(mapX + 1, mapY, this.snowMap.getHeightAt(mapX + 1, mapY) + (valleySpeed / 2.0) * time_diff);
+                        this.snowMap.setHeightAt(mapX + 1, mapY, this.snowMap.getHeightAt(mapX + 1, mapY) + (moundSpeed / 2.0) * time_diff);
                     if ((mapY + 1) < this.snowMap.getLength())
-                        this.snowMap.setHeightAt(mapX, mapY + 1, this.snowMap.getHeightAt(mapX, mapY + 1) + (valleySpeed / 2.0) * time_diff);
+                        this.snowMap.setHeightAt(mapX, mapY + 1, this.snowMap.getHeightAt(mapX, mapY + 1) + (moundSpeed / 2.0) * time_diff);
                 }
             }
             if (keysDown["B"])

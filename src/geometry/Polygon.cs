@@ -45,9 +45,9 @@ namespace Smithy {
 
                 if (denom == 0) { return new Null(); }
 
-                double newDist = new Vector(points[0]).dotProduct(normal);
+                double planeDistance = new Vector(points[0]).dotProduct(normal);
 
-                double t = -1 * (normal.dotProduct(new Vector(ray.getOrigin())) - newDist) / denom;
+                double t = -1 * (normal.dotProduct(new Vector(ray.getOrigin())) - planeDistance) / denom;
                 if (t <= 0)
                 {
                     return new Null();

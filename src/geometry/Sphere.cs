@@ -31,9 +31,9 @@ namespace Smithy {
                 //this point determines whether or not we will surely hit if we already are passing the closest point
                 //(distance from center to ray origin is >= sphere radius)
 
-                bool insideISphre = false;
+                bool insideSphere = false;
                 if (new Vector(center, r.getOrigin()).getMagnitude() < radius) {
-                    insideISphre = true;
+                    insideSphere = true;
                 }
                 else 
                 if (dist < 0) { return r0; }
@@ -44,7 +44,7 @@ namespace Smithy {
                     double sq2 = sq - Math.Pow(centerVector.getMagnitude(), 2);
                     //dist is the distance along the ray at which we intersect
                     if (sq2 < 0) { return r0; }
-                    if (!insideISphre)
+                    if (!insideSphere)
                     { dist -= Math.Sqrt(sq2); }
                     else
                     { dist += Math.Sqrt(sq2); }
