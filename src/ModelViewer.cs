@@ -1,4 +1,3 @@
-using OpenTK;
 using System.Windows.Forms;
 
 namespace Smithy

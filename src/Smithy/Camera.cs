@@ -45,8 +45,8 @@ namespace Smithy
 			this.lookUp.normalize();
 			this.fieldOfView = 90;
 
-			this.pitch = Math.Asin(direction.asPoint().getZ());
-			this.heading = Math.Atan2(direction.asPoint().getY() / Math.Cos(this.pitch), direction.asPoint().getX() / Math.Cos(this.pitch));
+			this.pitch = Math.Asin(direction.getZ());
+			this.heading = Math.Atan2(direction.getY() / Math.Cos(this.pitch), direction.getX() / Math.Cos(this.pitch));
 
 
 		}
@@ -61,8 +61,8 @@ namespace Smithy
 			direction = direction.subtract (new Vector (this.lookFrom));
 			direction.normalize ();
 
-			this.pitch = Math.Asin(direction.asPoint().getZ());
-			this.heading = Math.Atan2(direction.asPoint().getY() / Math.Cos(this.pitch), direction.asPoint().getX() / Math.Cos(this.pitch));
+			this.pitch = Math.Asin(direction.getZ());
+			this.heading = Math.Atan2(direction.getY() / Math.Cos(this.pitch), direction.getX() / Math.Cos(this.pitch));
 		}
 
 		public void setOrientation(double theta, double phi){

@@ -216,9 +216,9 @@ namespace Smithy
                 for (uint level2 = 0; level2 < this.getLength(); level2++)
                 {
 
-                    if (this.getAsPoint(level, level2).asArray()[2] > maxZ)
+                    if (this.getAsPoint(level, level2).getZ() > maxZ)
                     {
-                        maxZ = this.getAsPoint(level, level2).asArray()[2];
+                        maxZ = this.getAsPoint(level, level2).getZ();
                     }
                 }
             }
@@ -227,8 +227,6 @@ namespace Smithy
             {
                 for (uint y = 1; y < this.getLength(); y++)
                 {
-
-                    this.getAsPoint(x - 1, y - 1).asArray();
 
                     float[] color = new float[] { 0f, 0f, 0f, 1f };
                     float[] color2 = colors[x - 1][y - 1];
@@ -244,7 +242,7 @@ namespace Smithy
                         rgb[0] = .4f;
                         rgb[1] = .4f;
                         rgb[2] = .5f;
-                        color2[3] = (float)Math.Min(1, 200 * .1 * Math.Max(this.getHeightAt(x, y) - underlay.getHeightAt(x, y), 0));
+                        color2[3] = (float)Math.Min(1, 200 * scale * Math.Max(this.getHeightAt(x, y) - underlay.getHeightAt(x, y), 0));
                         color2[0] = (color2[3] * 1f) + ((1f - color2[3]) * gridUnderlayColor[0]);
                         color2[1] = (color2[3] * 1f) + ((1f - color2[3]) * gridUnderlayColor[1]);
                         color2[2] = (color2[3] * 1f) + ((1f - color2[3]) * gridUnderlayColor[2]);

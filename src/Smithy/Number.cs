@@ -19,15 +19,15 @@ namespace Smithy
         }
         public static explicit operator double(Number value)
         {
-            return (double)value.number;
+            return value.number;
         }
         public static explicit operator float(Number value)
         {
-            return Convert.ToSingle((double)value.number);
+            return Convert.ToSingle(value.number);
         }
         public static explicit operator decimal(Number value)
         {
-            return (decimal)((double)value.number);
+            return (decimal)value.number;
         }
         public static explicit operator int(Number value)
         {
@@ -66,7 +66,7 @@ namespace Smithy
         }
         private static Number Add(Number left, Number right)
         {
-            return new Number((left.number + right.number));
+            return new Number(left.number + right.number);
         }
         public static Number operator *(Number left, Number right)
         {
@@ -105,26 +105,26 @@ namespace Smithy
         #region Math Methods
         public static Number Exp(double exponent)
         {//restricts exponent to a maximum magnitude of 100 by dividing to create the same effect otherwise.
-            Number value = (Number)1;
+            Number value = 1;
             while (Math.Abs(exponent) > 100)
             {
                 int diminish = exponent > 0 ? 100 : -100;
-                value *= (Number)((double)Math.Exp(diminish));
+                value *= Math.Exp(diminish);
                 exponent -= diminish;
             }
-            return value * (Number)((double)Math.Exp(exponent));
+            return value * Math.Exp(exponent);
         }
 
         public static Number Pow(double basis, double exponent)
         {
-            Number value = (Number)1;
+            Number value = 1;
             while (Math.Abs(exponent) > 100)
             {
                 int diminish = exponent > 0 ? 100 : -100;
-                value *= (Number)((double)Math.Pow(basis, diminish));
+                value *= Math.Pow(basis, diminish);
                 exponent -= diminish;
             }
-            return value * (Number)((double)Math.Pow(basis, exponent));
+            return value * Math.Pow(basis, exponent);
         }
         #endregion
 

@@ -65,9 +65,8 @@ namespace Smithy {
 
                 int maximalAxis = 0;
                 double absmax = 0;
-                Point npnt = normal.asPoint();
-                if (Math.Abs(npnt.getY()) > absmax) { absmax = Math.Abs(npnt.getY()); maximalAxis = 1; }
-                if (Math.Abs(npnt.getZ()) > absmax) { absmax = Math.Abs(npnt.getZ()); maximalAxis = 2; }
+                if (Math.Abs(normal.getY()) > absmax) { absmax = Math.Abs(normal.getY()); maximalAxis = 1; }
+                if (Math.Abs(normal.getZ()) > absmax) { absmax = Math.Abs(normal.getZ()); maximalAxis = 2; }
 
                 List<Point> projectedPoints = new List<Point>();
                 for (int i = 0; i < points.Count; i++)
