@@ -60,6 +60,16 @@ namespace Smithy
 			this.diffuseColor = d;
 		}
 
+		//black, with no highlight, reflection or transparency, until the scene says otherwise
+		protected void setDefaultMaterial(){
+			this.diffuseColor = new MyColor(0, 0, 0);
+			this.specularColor = new MyColor(0, 0, 0);
+			this.reflectiveColor = new MyColor(0, 0, 0);
+			this.transparentColor = new MyColor(0, 0, 0);
+			this.indexOfRefraction = 1;
+			this.phongConstant = 1;
+		}
+
 		public virtual Geometry findIntersectionWith(Geometry other){
 			return new Null();
 		}

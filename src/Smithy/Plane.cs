@@ -9,12 +9,7 @@ namespace Smithy
 			this.normal = normal;
 			this.normal.normalize ();
 			this.pointOnPlane = pointOnPlane;
-			this.diffuseColor = new MyColor(0, 0, 0);
-			this.specularColor = new MyColor(0, 0, 0);
-			this.reflectiveColor = new MyColor(0, 0, 0);
-			this.transparentColor = new MyColor(0, 0, 0);
-			this.indexOfRefraction = 1;
-			this.phongConstant = 1;
+			this.setDefaultMaterial();
 		}
 
 

@@ -9,22 +9,12 @@ namespace Smithy {
 
         public Polygon() {
             this.points = new List<Point>();
-            diffuseColor = new MyColor(0,0,0);
-            specularColor = new MyColor(0,0,0);
-            reflectiveColor = new MyColor(0,0,0);
-            transparentColor = new MyColor(0,0,0);
-            indexOfRefraction = 1;
-            phongConstant = 1;
+            setDefaultMaterial();
         }
 
         public Polygon(List<Point> pts) {
             this.points = pts;
-            diffuseColor = new MyColor(0,0,0);
-            specularColor = new MyColor(0,0,0);
-            reflectiveColor = new MyColor(0,0,0);
-            transparentColor = new MyColor(0,0,0);
-            indexOfRefraction = 1;
-            phongConstant = 1;
+            setDefaultMaterial();
         }
 
         public void add(Point pt)

@@ -10,12 +10,7 @@ namespace Smithy {
         public Sphere(Point c, double r) {
             this.center = c;
             this.radius = r;
-            this.diffuseColor = new MyColor(0, 0, 0);
-            this.specularColor = new MyColor(0, 0, 0);
-            this.reflectiveColor = new MyColor(0, 0, 0);
-            this.transparentColor = new MyColor(0, 0, 0);
-            this.indexOfRefraction = 1;
-            this.phongConstant = 1;
+            this.setDefaultMaterial();
         }
 
         public override Geometry findIntersectionWith(Geometry geometry)
